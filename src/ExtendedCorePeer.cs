@@ -6,6 +6,7 @@ using System.IO;
 
 namespace testExtendCore
 {
+    [Serializable]
     public class ExtendedQuery : Query
     {
         public string Filename;
@@ -15,6 +16,7 @@ namespace testExtendCore
         }
     }
 
+    [Serializable]
     public class ExtendedResponse : QueryResponse
     {
         public bool FilenamePresent;

@@ -19,8 +19,8 @@ namespace testExtendCore
         private testExtendPeer p2;
         public Form1()
         {
-            p1 = new testExtendPeer("localhost", 10002, 10003, false, null, 10);
-            p2 = new testExtendPeer("localhost", 10004, 10005, false, null, 10);
+            p1 = new testExtendPeer("localhost", 9002, 9003, false, null, 10);
+            p2 = new testExtendPeer("localhost", 9004, 9005, false, null, 10);
 
             p1.StartListeners();
             p2.StartListeners();
@@ -33,7 +33,7 @@ namespace testExtendCore
 
             // p2 dials p1's control port, so p1 must already be listening; StartListeners above is
             // called first for that reason.
-            p2.manager.CreateNewControlConnection("localhost", 10002);
+            p2.manager.CreateNewControlConnection("localhost", 9002);
 
             InitializeComponent();
         }
