@@ -93,6 +93,15 @@ namespace testExtendCore
         public delegate void ResponseEventHandler(ExtendedResponse response);
         public event ResponseEventHandler ResponseEvent;
 
+        public override void OnMyQueryResponse(Connection connection, QueryResponse response)
+        {
+            // The answer to our own query goes to whoever listens
+            if (ResponseEvent != null && response as ExtendedResponse != null)
+            {
+                ResponseEvent(response as ExtendedResponse);
+            }
+        }
+
         public void CreateAndSendQuery(string file)
         {
             ExtendedQuery q = new ExtendedQuery(this.guid);
