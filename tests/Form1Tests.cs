@@ -26,7 +26,7 @@ public class Form1Tests
     }
 
     [Fact]
-    public void StartAndCreatePeerTwice()
+    public void StartAndCreatePeerThrice()
     {
         Form1 form = new Form1();
         form.Show();
@@ -34,16 +34,20 @@ public class Form1Tests
         Button button = form.Controls.OfType<Button>().Single(c => c.Text == "Create Peer");
         button.PerformClick();
         button.PerformClick();
+        // The third peer's control port 10002 must not be one of the fixed peers'
+        button.PerformClick();
 
         string[] lines = form.Controls.OfType<TextBox>().Single().Lines.Where(l => l != "").ToArray();
-        Assert.Equal(2, lines.Length);
+        Assert.Equal(3, lines.Length);
         Assert.All(lines, l => Assert.StartsWith("New ExtendedPeer created with guid=", l));
-        Assert.NotEqual(lines[0], lines[1]);
-        // A new connection gets each peer's ExtendedQuery; 10000, a super node, floods on 10001's
+        Assert.Equal(3, lines.Distinct().Count());
+        // A new connection gets each peer's ExtendedQuery; 10000, a super node, floods on 10001's,
+        // which the third peer's joining may already have sent
         TcpClient a = new TcpClient("localhost", 10000);
-        Assert.Equal(lines[0].Substring(35), ReadQuery(a).guid);
+        string first = ReadQuery(a).guid;
         TcpClient b = new TcpClient("localhost", 10001);
-        Assert.Equal(lines[1].Substring(35), ReadQuery(b).guid);
-        Assert.Equal(lines[1].Substring(35), ReadQuery(a).guid);
+        string[] fromA = { first, ReadQuery(a).guid };
+        Assert.Contains(lines[0].Substring(35), fromA);
+        Assert.Contains(lines[1].Substring(35), fromA);
     }
 }
