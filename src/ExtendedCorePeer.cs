@@ -58,6 +58,11 @@ namespace testExtendCore
                 }
 
             }
+            else
+            {
+                // Any other query goes to the base handling
+                base.OnQuery(connection, message);
+            }
         }
 
         /// <summary>

@@ -51,8 +51,7 @@ namespace testExtendCore
 
         public override void OnQuery(Connection connection, P2PMessage message)
         {
-            // Any query that is not a testExtendedQuery gets neither a reply nor base handling
-            // here.
+            // Any query that is not a testExtendedQuery goes to the base handling.
             if(message as testExtendedQuery != null)
             {
                 testExtendedQuery msg = message as testExtendedQuery;
@@ -82,6 +81,10 @@ namespace testExtendCore
                     base.OnQuery(connection, message);
                     // do the default flooding
                 }
+            }
+            else
+            {
+                base.OnQuery(connection, message);
             }
         }
     }
